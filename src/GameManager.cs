@@ -563,6 +563,8 @@ public class GameManager : MonoBehaviour
         //resetting spawn
         enemyspeeds = 20;
         gameTimer = 0f;
+        //a quit from the pause menu must not leave the menu frozen
+        Time.timeScale = 1f;
         Application.LoadLevel(0);
     }
 
