@@ -41,7 +41,7 @@ static class Program
         PlayerPrefs.Save();
     }
 
-    /// <summary>Each active Text, then each active root object with its position and playing clip.</summary>
+    /// <summary>Each active Text, then each active root object with its position, playing clip and camera.</summary>
     static void PrintScreen()
     {
         Console.WriteLine("--- screen ---");
@@ -56,7 +56,9 @@ static class Program
         foreach (var obj in Engine.objects.Where(o => o.activeInHierarchy && o.transform.parent == null))
         {
             var animation = obj.GetComponent<Animation>();
-            Console.WriteLine(obj.name + " " + obj.transform.position + (animation != null && animation.isPlaying ? " " + animation.playing : ""));
+            var camera = obj.GetComponent<Camera>();
+            Console.WriteLine(obj.name + " " + obj.transform.position + (animation != null && animation.isPlaying ? " " + animation.playing : "")
+                + (camera != null && camera.enabled ? " (camera on)" : ""));
         }
     }
 }

@@ -69,7 +69,10 @@ namespace UnityEngine
                     {
                         timers.Remove(timer);
                     }
-                    timer.due += timer.repeat;
+                    else
+                    {
+                        timer.due += timer.repeat;
+                    }
                     timer.owner.Call(timer.method);
                 }
             }
