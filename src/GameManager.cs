@@ -400,6 +400,7 @@ public class GameManager : MonoBehaviour
             punObj.SetActive(true);
             punObj.GetComponent<PowerupBonus>().setType(type);
             punObj.GetComponent<PowerupBonus>().bonusDoneMove -= bonusDoneMoving;
+            punObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
             punObj.transform.position = new Vector3(gameObject.transform.position.x + UnityEngine.Random.Range(-1 * gridInterval, gridInterval) * gridSize, 4.3f, gameObject.transform.position.z);
             punObj.GetComponent<PowerupBonus>().restart();
             if (DEBUG) Debug.Log("<color=orange> Bonus object used from queue. Type is " + type + " </color>");
@@ -496,7 +497,7 @@ public class GameManager : MonoBehaviour
     void pawnEventHandler(GameObject gameobj, GameObject horseObj)
     {
         //switch active and enqueue objects
-        activeObjects.Dequeue();
+        activeObjects = new Queue(Array.FindAll(activeObjects.ToArray(), pwn => pwn != (object)gameobj));
 
         if (horseObj != null)
         {
@@ -602,11 +603,11 @@ public class GameManager : MonoBehaviour
         }
         if (!sucess)
         {
-            warningSign.GetComponentInChildren<Text>().text = currentLang[19];
+            warningSign.GetComponentInChildren<Text>(true).text = currentLang[19];
         }
         else
         {
-            warningSign.GetComponentInChildren<Text>().text = currentLang[20];
+            warningSign.GetComponentInChildren<Text>(true).text = currentLang[20];
         }
         warningSign.SetActive(true);
     }
@@ -626,11 +627,11 @@ public class GameManager : MonoBehaviour
         }
         if (!sucess)
         {
-            warningSign.GetComponentInChildren<Text>().text = currentLang[19];
+            warningSign.GetComponentInChildren<Text>(true).text = currentLang[19];
         }
         else
         {
-            warningSign.GetComponentInChildren<Text>().text = currentLang[20];
+            warningSign.GetComponentInChildren<Text>(true).text = currentLang[20];
         }
         warningSign.SetActive(true);
     }

@@ -155,9 +155,9 @@ public class MainMenu : MonoBehaviour
 		}
 
 		if (!hasDone) {
-			warningSign.GetComponentInChildren<Text> ().text = currentLang[8];
+			warningSign.GetComponentInChildren<Text> (true).text = currentLang[8];
 		} else {
-			warningSign.GetComponentInChildren<Text> ().text = currentLang[9];
+			warningSign.GetComponentInChildren<Text> (true).text = currentLang[9];
 			GameObject.Find ("ShopInText").GetComponent<Text> ().text = string.Format (currentLang [5], PlayerPrefs.GetInt ("PlayerXP"));
 		}
 		// The warning is shown for both outcomes and stays until clickedOKAY hides it.
@@ -181,9 +181,9 @@ public class MainMenu : MonoBehaviour
 		}
 
 		if (!hasDone) {
-			warningSign.GetComponentInChildren<Text> ().text = currentLang[8];
+			warningSign.GetComponentInChildren<Text> (true).text = currentLang[8];
 		} else {
-			warningSign.GetComponentInChildren<Text> ().text = currentLang[9];
+			warningSign.GetComponentInChildren<Text> (true).text = currentLang[9];
 			GameObject.Find ("ShopInText").GetComponent<Text> ().text = string.Format (currentLang [5], PlayerPrefs.GetInt ("PlayerXP"));
 		}
 		warningSign.SetActive (true);

@@ -39,7 +39,7 @@ public class PlayerMove : MonoBehaviour {
         fixedStartPos = thisObject.transform.position.x;
         // These are bounds on the target x. With gridInterval 2, gridSize 10 and start x 0 they
         // are 20 and -20, allowing currLine -2 to 2.
-        maxLeftXPosition = gridInterval * gridSize;
+        maxLeftXPosition = (gridInterval * gridSize) + thisObject.transform.position.x;
         maxRightXPosition = -1 * ((gridInterval * gridSize) - thisObject.transform.position.x);
     }
 

@@ -103,7 +103,7 @@ public class SimpleAnimScript : MonoBehaviour {
     public void changeSpeed(float speedAddVal)
     {
         PawnSpeed += speedAddVal;
-        fixedPawnSpeed = PawnSpeed;
+        fixedPawnSpeed += speedAddVal;
         fixedHorsemanSpeed = fixedPawnSpeed + 20f;
         anim[runAnimText].speed += speedAddVal / 5;
         destroyTime = (int)(fixedNumberForDestroy / PawnSpeed);
@@ -148,6 +148,7 @@ public class SimpleAnimScript : MonoBehaviour {
         pawnKilled = false;
         arrowDone = false;
         killedPlayer = false;
+        hittedPlayer = false;
         Invoke("setObjectToQueue", destroyTime);
     }
 

@@ -287,6 +287,9 @@ public class GameTests : IDisposable
         Assert.Equal(2, PlayerPrefs.GetInt("KillBonus"));
         Engine.Wait(0.4f);
         Assert.All(killed, s => Assert.True(s.arrowMesh.transform.position.y < 20));
+        Engine.Wait(24.5f);
+        Tap("KillText");
+        Assert.All(ActiveSoldiers(), s => Assert.Equal("Die", s.GetComponent<Animation>().playing));
     }
 
     [Fact]
@@ -420,7 +423,7 @@ public class GameTests : IDisposable
     {
         Load(1);
         var material = GameObject.Find("Banner").GetComponent<MeshRenderer>().materials[0];
-        Assert.Equal(new Color(219, 208, 55, 255), material.GetColor("_Color"));
+        Assert.Equal(new Color(219 / 255f, 208 / 255f, 55 / 255f, 1f), material.GetColor("_Color"));
     }
 
     [Fact]

@@ -127,10 +127,14 @@ namespace UnityEngine
             return components.OfType<T>().FirstOrDefault();
         }
 
-        /// <summary>Searches the object, then its children depth first, active or not.</summary>
-        public T GetComponentInChildren<T>() where T : Component
+        /// <summary>Searches the object, then its children depth first; inactive objects only on request.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component
         {
-            return GetComponent<T>() ?? transform.children.Select(c => c.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
+            if (!includeInactive && !activeInHierarchy)
+            {
+                return null;
+            }
+            return GetComponent<T>() ?? transform.children.Select(c => c.gameObject.GetComponentInChildren<T>(includeInactive)).FirstOrDefault(c => c != null);
         }
 
         /// <summary>The first active object with this name, or null.</summary>
