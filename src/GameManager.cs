@@ -196,7 +196,7 @@ public class GameManager : MonoBehaviour
         {
             if (DEBUG) Debug.Log(" <color=red> ENVIRONMENT There is no element in our queue.</color> So we need to create new Object.");
             //there is no pawn lets create one and add event handler so next time we will reuse him
-            pawn = (GameObject)Instantiate(environmentObjectPrefab);
+            pawn = Instantiate(environmentObjectPrefab);
             pawn.GetComponent<MoveRocksAndEnvironment>().enviroDoneMove += enviroEventHandler;
             //set position
             pawn.transform.position = new Vector3(fixedEnvironmentX, fixedEnvironmentY, gameObject.transform.position.z - 50);
@@ -308,7 +308,7 @@ public class GameManager : MonoBehaviour
         {
             if (DEBUG) Debug.Log(" <color=red> There is no soldier in our queue.</color> So we need to create new soldier.");
             //there is no pawn lets create one and add event handler so next time we will reuse him
-            pawn = (GameObject)Instantiate(enemySoldierObject);
+            pawn = Instantiate(enemySoldierObject);
             pawn.GetComponent<SimpleAnimScript>().playerObject = playerGameobjectInstance;
             pawn.GetComponent<SimpleAnimScript>().pawnDoneMove += pawnEventHandler;
             pawn.GetComponent<SimpleAnimScript>().hitPlayer += playerHitChecker;
@@ -349,7 +349,7 @@ public class GameManager : MonoBehaviour
         GameObject horseObj;
         if (horseQueue.Count == 0)
         {
-            horseObj = (GameObject)Instantiate(HorsePrefab);
+            horseObj = Instantiate(HorsePrefab);
             if (DEBUG) Debug.Log("<color=brown> NEW HORSE CREATED </color>");
         }
         else
@@ -386,7 +386,7 @@ public class GameManager : MonoBehaviour
 
         if (powerupQueue.Count == 0)
         {
-            punObj = (GameObject)Instantiate(powerupGameObjectPrefab);
+            punObj = Instantiate(powerupGameObjectPrefab);
             punObj.GetComponent<PowerupBonus>().setType(type);
             punObj.GetComponent<PowerupBonus>().playerObject = playerGameobjectInstance;
             punObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
@@ -505,7 +505,7 @@ public class GameManager : MonoBehaviour
             horseQueue.Enqueue(horseObj);
         }
 
-        objectQueue.Enqueue((GameObject)gameobj);
+        objectQueue.Enqueue(gameobj);
         if (DEBUG) Debug.Log(" <color=blue> Pawn done with its thingy. Its moved to queue. </color> Now our queue has " + objectQueue.Count + " objects. And horse count is " + horseQueue.Count);
     }
     // Update is called once per frame

@@ -29,7 +29,7 @@ public class PowerupBonus : MonoBehaviour {
         // value.
         destroyTime = (int)(280 / PawnSpeed); if (playerObject != null)
         {
-            playerObject.GetComponent<PlayerMove>().playerHasMoved += new PlayerMove.playerMoveEvent(playerMoved);
+            playerObject.GetComponent<PlayerMove>().playerHasMoved += playerMoved;
         }
         fixedPawnSpeed = PawnSpeed;
         Invoke("setObjectToQueue", destroyTime);

@@ -45,7 +45,7 @@ public class SimpleAnimScript : MonoBehaviour {
         // fixedNumberForDestroy 240. For example, speed 20 gives 14 s, then 12 s.
         destroyTime = (int)(280 / PawnSpeed);
         if (playerObject != null) { 
-            playerObject.GetComponent<PlayerMove>().playerHasMoved += new PlayerMove.playerMoveEvent(playerMoved);
+            playerObject.GetComponent<PlayerMove>().playerHasMoved += playerMoved;
         }
         // Only y and z are kept; restart puts the arrow above the pawn's current x.
         arrowPos = arrowMesh.transform.position;
