@@ -363,7 +363,7 @@ public class GameManager : MonoBehaviour
     }
     private void createBonusObject()
     {
-        GameObject punObj;
+        GameObject powerupObj;
         PowerUpBonus type;
 
         int randomPowerBonus = UnityEngine.Random.Range(0, 8);
@@ -386,23 +386,23 @@ public class GameManager : MonoBehaviour
 
         if (powerupQueue.Count == 0)
         {
-            punObj = Instantiate(powerupGameObjectPrefab);
-            punObj.GetComponent<PowerupBonus>().setType(type);
-            punObj.GetComponent<PowerupBonus>().playerObject = playerGameobjectInstance;
-            punObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
-            punObj.GetComponent<PowerupBonus>().bonusColl += bonusCollected;
-            punObj.transform.position = new Vector3(gameObject.transform.position.x + UnityEngine.Random.Range(-1 * gridInterval, gridInterval) * gridSize, 4.3f, gameObject.transform.position.z);
+            powerupObj = Instantiate(powerupGameObjectPrefab);
+            powerupObj.GetComponent<PowerupBonus>().setType(type);
+            powerupObj.GetComponent<PowerupBonus>().playerObject = playerGameobjectInstance;
+            powerupObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
+            powerupObj.GetComponent<PowerupBonus>().bonusColl += bonusCollected;
+            powerupObj.transform.position = new Vector3(gameObject.transform.position.x + UnityEngine.Random.Range(-1 * gridInterval, gridInterval) * gridSize, 4.3f, gameObject.transform.position.z);
             if (DEBUG) Debug.Log("<color=orange> New bonus object created.Type is " + type + " </color>");
         }
         else
         {
-            punObj = (GameObject)powerupQueue.Dequeue();
-            punObj.SetActive(true);
-            punObj.GetComponent<PowerupBonus>().setType(type);
-            punObj.GetComponent<PowerupBonus>().bonusDoneMove -= bonusDoneMoving;
-            punObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
-            punObj.transform.position = new Vector3(gameObject.transform.position.x + UnityEngine.Random.Range(-1 * gridInterval, gridInterval) * gridSize, 4.3f, gameObject.transform.position.z);
-            punObj.GetComponent<PowerupBonus>().restart();
+            powerupObj = (GameObject)powerupQueue.Dequeue();
+            powerupObj.SetActive(true);
+            powerupObj.GetComponent<PowerupBonus>().setType(type);
+            powerupObj.GetComponent<PowerupBonus>().bonusDoneMove -= bonusDoneMoving;
+            powerupObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
+            powerupObj.transform.position = new Vector3(gameObject.transform.position.x + UnityEngine.Random.Range(-1 * gridInterval, gridInterval) * gridSize, 4.3f, gameObject.transform.position.z);
+            powerupObj.GetComponent<PowerupBonus>().restart();
             if (DEBUG) Debug.Log("<color=orange> Bonus object used from queue. Type is " + type + " </color>");
         }
 
@@ -476,16 +476,16 @@ public class GameManager : MonoBehaviour
     private void changeTimePulser()
     {
         int count = 0;
-        foreach (GameObject pin in objectQueue)
+        foreach (GameObject pwn in objectQueue)
         {
-            pin.GetComponent<SimpleAnimScript>().changeSpeed(SpeedStepValue);
+            pwn.GetComponent<SimpleAnimScript>().changeSpeed(SpeedStepValue);
             count++;
         }
 
         //change active ones too...
-        foreach (GameObject pin in activeObjects)
+        foreach (GameObject pwn in activeObjects)
         {
-            pin.GetComponent<SimpleAnimScript>().changeSpeed(SpeedStepValue);
+            pwn.GetComponent<SimpleAnimScript>().changeSpeed(SpeedStepValue);
             count++;
         }
 

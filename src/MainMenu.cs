@@ -193,13 +193,13 @@ public class MainMenu : MonoBehaviour
     /// 0 opens the store, 1 the about panel and any other value the credits; one panel is visible
     /// at a time.
     /// </summary>
-    public void clickedButon(int a)
+    public void clickedButon(int panel)
 	{
-		if (a == 0) {
+		if (panel == 0) {
 			StoreUI.SetActive (true);
 			AboutUI.SetActive (false);
 			CreditsUI.SetActive (false);
-		} else if (a == 1) {
+		} else if (panel == 1) {
 			StoreUI.SetActive (false);
 			AboutUI.SetActive (true);
 			CreditsUI.SetActive (false);

@@ -13,7 +13,7 @@ public class PowerupBonus : MonoBehaviour {
     public GameObject KillAllObject;
     public GameObject XPBonusObjec;
     public GameObject playerObject;
-    private bool killedPlayer;
+    private bool collected;
     private float fixedPawnSpeed;
     public GameManager.PowerUpBonus type;
     private Animation anim;
@@ -70,7 +70,7 @@ public class PowerupBonus : MonoBehaviour {
     public void restart()
     {
         anim.enabled = true;
-        killedPlayer = false;
+        collected = false;
         Invoke("setObjectToQueue", destroyTime);
     }
 
@@ -99,9 +99,9 @@ public class PowerupBonus : MonoBehaviour {
                 // not collected.
                 if (Mathf.Abs(pawnObject.transform.position.z - playerObject.transform.position.z) < 5 && bonusColl != null)
                 {
-                    if (killedPlayer == false && playerObject.GetComponent<PlayerMove>().playerIsDead == false)
+                    if (collected == false && playerObject.GetComponent<PlayerMove>().playerIsDead == false)
                     {
-                        killedPlayer = true;
+                        collected = true;
                         bonusColl(true,type);
                         gameObject.SetActive(false);
                         // Cancels the pending lifetime call, so a collected pick-up does not raise
@@ -110,7 +110,7 @@ public class PowerupBonus : MonoBehaviour {
                     }
                 }
             }
-            if (!killedPlayer)
+            if (!collected)
             {
                 pawnObject.transform.Translate(Vector3.forward * PawnSpeed * Time.deltaTime);
             }

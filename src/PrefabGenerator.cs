@@ -35,10 +35,10 @@ public class PrefabGenerator : MonoBehaviour {
         {
             // Lane offset runs from -rangeInterval to rangeInterval-1, times 19. With 2 that is
             // -38, -19, 0 or 19, and the row continues in +19 steps.
-            float sendVal = Random.Range(-1 * rangeInterval, rangeInterval) * 19f;
+            float laneOffset = Random.Range(-1 * rangeInterval, rangeInterval) * 19f;
             //Clone1,2,3,4;
             var thisClone1 = Instantiate(ObjectWhichGonnaSpawn);
-            thisClone1.transform.position = new Vector3(gameObject.transform.position.x + sendVal, gameObject.transform.position.y, gameObject.transform.position.z);
+            thisClone1.transform.position = new Vector3(gameObject.transform.position.x + laneOffset, gameObject.transform.position.y, gameObject.transform.position.z);
             var thisClone2 = Instantiate(ObjectWhichGonnaSpawn);
             thisClone2.transform.position = new Vector3(thisClone1.transform.position.x + 19f, thisClone1.transform.position.y, thisClone1.transform.position.z);
             var thisClone3 = Instantiate(ObjectWhichGonnaSpawn);

@@ -5,7 +5,7 @@ using UnityEngine;
 /// it shows a falling arrow. After destroyTime it reports itself and deactivates.
 /// </summary>
 public class SimpleAnimScript : MonoBehaviour {
-    public delegate void pawnDoneMoving(GameObject gameobj, GameObject HORSE);
+    public delegate void pawnDoneMoving(GameObject gameobj, GameObject horseObj);
     public delegate void pawnHitPlayer(bool success);
     public event pawnDoneMoving pawnDoneMove;
     public event pawnHitPlayer hitPlayer;
