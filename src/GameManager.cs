@@ -399,8 +399,6 @@ public class GameManager : MonoBehaviour
             powerupObj = (GameObject)powerupQueue.Dequeue();
             powerupObj.SetActive(true);
             powerupObj.GetComponent<PowerupBonus>().setType(type);
-            powerupObj.GetComponent<PowerupBonus>().bonusDoneMove -= bonusDoneMoving;
-            powerupObj.GetComponent<PowerupBonus>().bonusDoneMove += bonusDoneMoving;
             powerupObj.transform.position = new Vector3(gameObject.transform.position.x + UnityEngine.Random.Range(-1 * gridInterval, gridInterval) * gridSize, 4.3f, gameObject.transform.position.z);
             powerupObj.GetComponent<PowerupBonus>().restart();
             if (DEBUG) Debug.Log("<color=orange> Bonus object used from queue. Type is " + type + " </color>");
